@@ -211,5 +211,9 @@ private void PreInitSetup()
 	int _mainPlayerId = 1;
 	int _coopPlayerId = 3;
 	int _allyPlayerId = 4;
+	bool _bIsRepeat;
+	bool _bIsElite;
+	bool _bIsLegendary;
+	bool _isMapCoop;
 
 }

@@ -93,7 +93,7 @@ public partial class RMScript : RandomMap
 
 	public void TriggerEffect_PlayerDestroyAllUnits(int playerID)
 	{
-		AddTriggerEffect("Player Destroy All Buildings");
+		AddTriggerEffect("Player Destroy All Units");
 		SetTriggerEffectParamInt("Player", playerID);
 	}
 
@@ -305,6 +305,29 @@ public partial class RMScript : RandomMap
 		SetTriggerEffectParam("Filename", filename);
 	}
 
+	public void TriggerCondition_Timer(float seconds)
+	{
+		AddTriggerCondition("Timer");
+		SetTriggerConditionParamFloat("Seconds", seconds);
+	}
+
+	public void TriggerCondition_PlayerPopulation(int playerID, string strOp, int count)
+	{
+		AddTriggerCondition("Player Population");
+		SetTriggerConditionParamInt("PlayerID", playerID);
+		SetTriggerConditionParam("Op", strOp);
+		SetTriggerConditionParamInt("Count", count);
+	}
+
+	public void TriggerCondition_PlayerResource(int playerID, string strResource, string strOp, int amount)
+	{
+		AddTriggerCondition("Player Resource");
+		SetTriggerConditionParamInt("PlayerID", playerID);
+		SetTriggerConditionParam("ResName", strResource);
+		SetTriggerConditionParam("Op", strOp);
+		SetTriggerConditionParamInt("Amount", amount);
+	}
+
 	private void CommonMapSetup(bool bIsRepeat, bool bIsElite, bool bIsLegendary)
 	{
 		// When the day-night cycle is on, the fixed lighting set is never applied.
@@ -351,9 +374,10 @@ public partial class RMScript : RandomMap
 
 	private void SetupAiEnemy(bool bIsRepeat, bool bIsElite, bool bIsLegendary, int teamId)
 	{
-		// The market manager is added on every run, while the extra boosts are added only on a
-		// repeat run.
+		// The market manager and the DPS handlers are added on every run, while the extra boosts
+		// are added only on a repeat run.
 		AddMarketManager(bIsRepeat, bIsLegendary, teamId);
+		AddDPSHandlers(bIsRepeat, bIsElite, bIsLegendary, teamId);
 		if (bIsRepeat)
 		{
 			AddSpecialEnemyBoosts(bIsElite, bIsLegendary, teamId);
