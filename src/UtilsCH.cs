@@ -106,10 +106,11 @@ public partial class RMScript : RandomMap
 	// that is not in the game has no civ, and nothing is replaced.
 	public void UtilsCH_ReplaceUnitToMatchPlayerCiv(string strUnit, int playerId)
 	{
-		if (UtilsCH_GetCiv(playerId) < 0)
+		int civ = UtilsCH_GetCiv(playerId);
+		if (civ < 0)
 		{
 			return;
 		}
-		ReplaceProtoUnit(strUnit, playerId, UtilsCH_GetUnitPrefix(playerId) + strUnit.Substring(strUnit.IndexOf('_')));
+		ReplaceProtoUnit(strUnit, playerId, m_CivUnitPrefixes[civ] + strUnit.Substring(strUnit.IndexOf('_')));
 	}
 }
