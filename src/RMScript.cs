@@ -341,6 +341,7 @@ public partial class RMScript : RandomMap
 		}
 		string text = VariableGet("EnemyTeamID", string.Empty);
 		int teamId;
+		bool bTeamSetUp = false;
 		try
 		{
 			if (string.IsNullOrEmpty(text))
@@ -357,17 +358,22 @@ public partial class RMScript : RandomMap
 			{
 				// EnemyTeamID is a comma-separated list of 1-based team numbers, and each entry is
 				// shifted to the 0-based id, so "2,3" sets up teams 1 and 2. Any entry that is
-				// blank, not a number or out of int range throws into the fallback below.
+				// blank, not a number or out of int range throws into the fallback below, which sets
+				// up team 1 only when no entry before it set up a team.
 				teamId = Convert.ToInt32(text2) - 1;
 				SetupAiEnemy(bIsRepeat, bIsElite, bIsLegendary, teamId);
+				bTeamSetUp = true;
 			}
 		}
 		catch (Exception)
 		{
 			Info("There wasn't a vaild EnemyTeamID");
 			// Team id 1 is what the entry "2" would have produced.
-			teamId = 1;
-			SetupAiEnemy(bIsRepeat, bIsElite, bIsLegendary, teamId);
+			if (!bTeamSetUp)
+			{
+				teamId = 1;
+				SetupAiEnemy(bIsRepeat, bIsElite, bIsLegendary, teamId);
+			}
 		}
 		ModifyGuardians(bIsLegendary);
 	}
