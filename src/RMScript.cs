@@ -339,28 +339,27 @@ public partial class RMScript : RandomMap
 		{
 			SetMapLighting(bIsRepeat);
 		}
-		string text = VariableGet("EnemyTeamID", string.Empty);
+		string strEnemyTeamIds = VariableGet("EnemyTeamID", string.Empty);
 		int teamId;
 		bool bTeamSetUp = false;
 		try
 		{
-			if (string.IsNullOrEmpty(text))
+			if (string.IsNullOrEmpty(strEnemyTeamIds))
 			{
 				throw new Exception("Invalid EnemyTeamID");
 			}
-			string[] array = text.Split(',');
-			if (array.Length == 0)
+			string[] teamEntries = strEnemyTeamIds.Split(',');
+			if (teamEntries.Length == 0)
 			{
 				throw new Exception("Invalid EnemyTeamID");
 			}
-			string[] array2 = array;
-			foreach (string text2 in array2)
+			foreach (string strEntry in teamEntries)
 			{
 				// EnemyTeamID is a comma-separated list of 1-based team numbers, and each entry is
 				// shifted to the 0-based id, so "2,3" sets up teams 1 and 2. Any entry that is
 				// blank, not a number or out of int range throws into the fallback below, which sets
 				// up team 1 only when no entry before it set up a team.
-				teamId = Convert.ToInt32(text2) - 1;
+				teamId = Convert.ToInt32(strEntry) - 1;
 				SetupAiEnemy(bIsRepeat, bIsElite, bIsLegendary, teamId);
 				bTeamSetUp = true;
 			}
@@ -414,13 +413,13 @@ public partial class RMScript : RandomMap
 
 	private void SetMapLighting(bool bIsRepeat)
 	{
-		string text = VariableGet("lighting", "");
+		string strLightSet = VariableGet("lighting", "");
 		// An explicit lighting variable wins on every run. Without one, a first run keeps the
 		// scenario's own lighting.
-		if (!string.IsNullOrEmpty(text))
+		if (!string.IsNullOrEmpty(strLightSet))
 		{
-			Info("SetMapLighting: NonRandom: LightSet:[" + text + "]");
-			SetLightingSet(text);
+			Info("SetMapLighting: NonRandom: LightSet:[" + strLightSet + "]");
+			SetLightingSet(strLightSet);
 		}
 		else
 		{
@@ -432,27 +431,26 @@ public partial class RMScript : RandomMap
 			{
 			case 1:
 			{
-				string strA = region;
 				// The region is compared without regard to case, and only Minoan Crete gets its
 				// own morning set.
-				text = ((string.Compare(strA, "Minoan Crete", StringComparison.OrdinalIgnoreCase) == 0) ? "MinoanMorning" : "Morning");
+				strLightSet = string.Compare(region, "Minoan Crete", StringComparison.OrdinalIgnoreCase) == 0 ? "MinoanMorning" : "Morning";
 				break;
 			}
 			case 2:
-				text = "Noon";
+				strLightSet = "Noon";
 				break;
 			case 3:
-				text = "Afternoon";
+				strLightSet = "Afternoon";
 				break;
 			case 4:
-				text = "Evening";
+				strLightSet = "Evening";
 				break;
 			default:
-				text = "INVALID";
+				strLightSet = "INVALID";
 				break;
 			}
-			Info("SetMapLighting: Random: LightSet:[" + text + "]");
-			SetLightingSet(text);
+			Info("SetMapLighting: Random: LightSet:[" + strLightSet + "]");
+			SetLightingSet(strLightSet);
 		}
 	}
 
@@ -460,9 +458,9 @@ public partial class RMScript : RandomMap
 	{
 		// A first run always starts the cycle at time of day 1, and a repeat run picks a start
 		// from 1 to 4.
-		int num = (bIsRepeat ? RandInt(1, 4) : 1);
-		Info("SetDayNigthCycle: StartingTod:[" + num + "]");
-		UtilsCT_StartDayNightCycle(num, 120f, 230f, 350f);
+		int startingTod = bIsRepeat ? RandInt(1, 4) : 1;
+		Info("SetDayNigthCycle: StartingTod:[" + startingTod + "]");
+		UtilsCT_StartDayNightCycle(startingTod, 120f, 230f, 350f);
 	}
 
 	private void AddMarketManager(bool bIsRepeat, bool bIsLegendary, int nTeam)
@@ -495,7 +493,7 @@ public partial class RMScript : RandomMap
 			}
 			Info("SetEnemyDPSHandlers: player:[" + i + "] team: [" + nTeam + "]");
 			List<string> protounits = UtilsCH_GetMilitaryByAttackType(i, UnitAttackInfo.Melee);
-			List<string> protounits2 = UtilsCH_GetMilitaryByAttackType(i, UnitAttackInfo.Ranged);
+			List<string> rangedProtounits = UtilsCH_GetMilitaryByAttackType(i, UnitAttackInfo.Ranged);
 			// The inner loop runs once for each human player, so the base DPS change below is
 			// issued again for each human. In a game with two humans it is issued twice.
 			for (int j = 0; j < cNumberPlayers; j++)
@@ -507,7 +505,7 @@ public partial class RMScript : RandomMap
 				if (bIsLegendary)
 				{
 					UtilsCT_ModifyUnitDPS(i, protounits, -0.2f, -0.2f, -0.2f, -0.2f);
-					UtilsCT_ModifyUnitDPS(i, protounits2, -0.2f, -0.2f, -0.2f, -0.2f, isMelee: false);
+					UtilsCT_ModifyUnitDPS(i, rangedProtounits, -0.2f, -0.2f, -0.2f, -0.2f, isMelee: false);
 					// The legendary toggles add 0.1 at populations 30, 40 and 50 and 0.2 at 80,
 					// 120, 160 and 180, which is 1.1 in all for each attack type.
 					UtilsCT_SetDPSPopCheckToggle(0.1f, protounits, i, j, 30);
@@ -517,57 +515,57 @@ public partial class RMScript : RandomMap
 					UtilsCT_SetDPSPopCheckToggle(0.2f, protounits, i, j, 120);
 					UtilsCT_SetDPSPopCheckToggle(0.2f, protounits, i, j, 160);
 					UtilsCT_SetDPSPopCheckToggle(0.2f, protounits, i, j, 180);
-					UtilsCT_SetDPSPopCheckToggle(0.1f, protounits2, i, j, 30, isMelee: false);
-					UtilsCT_SetDPSPopCheckToggle(0.1f, protounits2, i, j, 40, isMelee: false);
-					UtilsCT_SetDPSPopCheckToggle(0.1f, protounits2, i, j, 50, isMelee: false);
-					UtilsCT_SetDPSPopCheckToggle(0.2f, protounits2, i, j, 80, isMelee: false);
-					UtilsCT_SetDPSPopCheckToggle(0.2f, protounits2, i, j, 120, isMelee: false);
-					UtilsCT_SetDPSPopCheckToggle(0.2f, protounits2, i, j, 160, isMelee: false);
-					UtilsCT_SetDPSPopCheckToggle(0.2f, protounits2, i, j, 180, isMelee: false);
+					UtilsCT_SetDPSPopCheckToggle(0.1f, rangedProtounits, i, j, 30, isMelee: false);
+					UtilsCT_SetDPSPopCheckToggle(0.1f, rangedProtounits, i, j, 40, isMelee: false);
+					UtilsCT_SetDPSPopCheckToggle(0.1f, rangedProtounits, i, j, 50, isMelee: false);
+					UtilsCT_SetDPSPopCheckToggle(0.2f, rangedProtounits, i, j, 80, isMelee: false);
+					UtilsCT_SetDPSPopCheckToggle(0.2f, rangedProtounits, i, j, 120, isMelee: false);
+					UtilsCT_SetDPSPopCheckToggle(0.2f, rangedProtounits, i, j, 160, isMelee: false);
+					UtilsCT_SetDPSPopCheckToggle(0.2f, rangedProtounits, i, j, 180, isMelee: false);
 					// This continue keeps a legendary run from also getting the repeat or
 					// first-run settings below.
 					continue;
 				}
 				if (bIsRepeat)
 				{
-					float num = -0.2f;
+					float dpsDelta = -0.2f;
 					// Elite only changes the size of the cut, and only on a repeat run that is not
 					// legendary.
 					if (bIsElite)
 					{
-						num = -0.5f;
+						dpsDelta = -0.5f;
 					}
-					UtilsCT_ModifyUnitDPS(i, protounits, num, num, num, num);
-					UtilsCT_ModifyUnitDPS(i, protounits2, num, num, num, num, isMelee: false);
+					UtilsCT_ModifyUnitDPS(i, protounits, dpsDelta, dpsDelta, dpsDelta, dpsDelta);
+					UtilsCT_ModifyUnitDPS(i, rangedProtounits, dpsDelta, dpsDelta, dpsDelta, dpsDelta, isMelee: false);
 					// The repeat toggles add 0.1, 0.05 and 0.05 at 30, 40 and 50, then 0.1 at 80,
 					// 120 and 160, which is 0.5 for each attack type.
 					UtilsCT_SetDPSPopCheckToggle(0.1f, protounits, i, j, 30);
 					UtilsCT_SetDPSPopCheckToggle(0.05f, protounits, i, j, 40);
 					UtilsCT_SetDPSPopCheckToggle(0.05f, protounits, i, j, 50);
-					UtilsCT_SetDPSPopCheckToggle(0.1f, protounits2, i, j, 30, isMelee: false);
-					UtilsCT_SetDPSPopCheckToggle(0.05f, protounits2, i, j, 40, isMelee: false);
-					UtilsCT_SetDPSPopCheckToggle(0.05f, protounits2, i, j, 50, isMelee: false);
+					UtilsCT_SetDPSPopCheckToggle(0.1f, rangedProtounits, i, j, 30, isMelee: false);
+					UtilsCT_SetDPSPopCheckToggle(0.05f, rangedProtounits, i, j, 40, isMelee: false);
+					UtilsCT_SetDPSPopCheckToggle(0.05f, rangedProtounits, i, j, 50, isMelee: false);
 					UtilsCT_SetDPSPopCheckToggle(0.1f, protounits, i, j, 80);
 					UtilsCT_SetDPSPopCheckToggle(0.1f, protounits, i, j, 120);
 					UtilsCT_SetDPSPopCheckToggle(0.1f, protounits, i, j, 160);
-					UtilsCT_SetDPSPopCheckToggle(0.1f, protounits2, i, j, 80, isMelee: false);
-					UtilsCT_SetDPSPopCheckToggle(0.1f, protounits2, i, j, 120, isMelee: false);
-					UtilsCT_SetDPSPopCheckToggle(0.1f, protounits2, i, j, 160, isMelee: false);
+					UtilsCT_SetDPSPopCheckToggle(0.1f, rangedProtounits, i, j, 80, isMelee: false);
+					UtilsCT_SetDPSPopCheckToggle(0.1f, rangedProtounits, i, j, 120, isMelee: false);
+					UtilsCT_SetDPSPopCheckToggle(0.1f, rangedProtounits, i, j, 160, isMelee: false);
 				}
 				else
 				{
 					// A first run uses a 0.3 cut and later thresholds of 40 to 70, and its toggles
 					// total 0.3.
 					UtilsCT_ModifyUnitDPS(i, protounits, -0.3f, -0.3f, -0.3f, -0.3f);
-					UtilsCT_ModifyUnitDPS(i, protounits2, -0.3f, -0.3f, -0.3f, -0.3f, isMelee: false);
+					UtilsCT_ModifyUnitDPS(i, rangedProtounits, -0.3f, -0.3f, -0.3f, -0.3f, isMelee: false);
 					UtilsCT_SetDPSPopCheckToggle(0.1f, protounits, i, j, 40);
 					UtilsCT_SetDPSPopCheckToggle(0.05f, protounits, i, j, 50);
 					UtilsCT_SetDPSPopCheckToggle(0.05f, protounits, i, j, 60);
 					UtilsCT_SetDPSPopCheckToggle(0.1f, protounits, i, j, 70);
-					UtilsCT_SetDPSPopCheckToggle(0.1f, protounits2, i, j, 40, isMelee: false);
-					UtilsCT_SetDPSPopCheckToggle(0.05f, protounits2, i, j, 50, isMelee: false);
-					UtilsCT_SetDPSPopCheckToggle(0.05f, protounits2, i, j, 60, isMelee: false);
-					UtilsCT_SetDPSPopCheckToggle(0.1f, protounits2, i, j, 70, isMelee: false);
+					UtilsCT_SetDPSPopCheckToggle(0.1f, rangedProtounits, i, j, 40, isMelee: false);
+					UtilsCT_SetDPSPopCheckToggle(0.05f, rangedProtounits, i, j, 50, isMelee: false);
+					UtilsCT_SetDPSPopCheckToggle(0.05f, rangedProtounits, i, j, 60, isMelee: false);
+					UtilsCT_SetDPSPopCheckToggle(0.1f, rangedProtounits, i, j, 70, isMelee: false);
 				}
 			}
 		}
@@ -624,25 +622,21 @@ public partial class RMScript : RandomMap
 			}
 			// Tech levels 1 to 4 are upgraded after 480, 900, 1200 and 1800. A legendary run
 			// halves each delay to 240, 450, 600 and 900.
-			float instantDelay = 480f;
-			float num = 900f;
-			float num2 = 1200f;
-			float num3 = 1800f;
+			float level1Delay = 480f;
+			float level2Delay = 900f;
+			float level3Delay = 1200f;
+			float level4Delay = 1800f;
 			if (bIsLegendary)
 			{
-				instantDelay = 240f;
-				num = 450f;
-				num2 = 600f;
-				num3 = 900f;
+				level1Delay = 240f;
+				level2Delay = 450f;
+				level3Delay = 600f;
+				level4Delay = 900f;
 			}
-			TechLevelSet techLevel = new TechLevelSet(1);
-			TechLevelSet techLevel2 = new TechLevelSet(2);
-			TechLevelSet techLevel3 = new TechLevelSet(3);
-			TechLevelSet techLevel4 = new TechLevelSet(4);
-			UtilsCH_UpgradeTech(i, techLevel, instantDelay);
-			UtilsCH_UpgradeTech(i, techLevel2, num);
-			UtilsCH_UpgradeTech(i, techLevel3, num2);
-			UtilsCH_UpgradeTech(i, techLevel4, num3);
+			UtilsCH_UpgradeTech(i, new TechLevelSet(1), level1Delay);
+			UtilsCH_UpgradeTech(i, new TechLevelSet(2), level2Delay);
+			UtilsCH_UpgradeTech(i, new TechLevelSet(3), level3Delay);
+			UtilsCH_UpgradeTech(i, new TechLevelSet(4), level4Delay);
 		}
 	}
 
@@ -699,17 +693,17 @@ public partial class RMScript : RandomMap
 		_bIsRepeat = VariableGet("IsREPEAT", resolve: false);
 		_bIsElite = VariableGet("bIsELITE", resolve: false);
 		_bIsLegendary = VariableGet("IsLEGENDARY", resolve: false);
-		string text = VariableGet("scenarioFile", "");
+		string strScenarioFile = VariableGet("scenarioFile", "");
 		// Without a scenario file the map cannot be built, so setup stops here and the failure
 		// shows in the status text.
-		if (string.IsNullOrEmpty(text))
+		if (string.IsNullOrEmpty(strScenarioFile))
 		{
 			SetStatusText("Failed to load. Invalid scenarioFile.", 1f);
 			return;
 		}
 		PreInitSetup();
 		GetTerrain("Greek Inland");
-		InitializeFromScenario(text);
+		InitializeFromScenario(strScenarioFile);
 		SetSkipBeautify(skipBeautify: true);
 		Class questTargets = new Class("questTargets");
 		Class nuggets = new Class("nuggets");
