@@ -610,8 +610,8 @@ public partial class RMScript : RandomMap
 				{
 					// Status 2 is passed for both the wall tech and the tower tech of every age
 					// from 1 to 4.
-					TriggerEffect_SetTechStatus(i, UtilsCH_GetMiscTechByTypeAndAge(i, MiscTechType.TechWAL, j), 2);
-					TriggerEffect_SetTechStatus(i, UtilsCH_GetMiscTechByTypeAndAge(i, MiscTechType.TechTOW, j), 2);
+					TriggerEffect_SetTechStatus(i, UtilsCH_GetMiscTechByTypeAndAge(i, MiscTechType.TechWAL, j), m_TechStatusActive);
+					TriggerEffect_SetTechStatus(i, UtilsCH_GetMiscTechByTypeAndAge(i, MiscTechType.TechTOW, j), m_TechStatusActive);
 				}
 			}
 			// With upgradeTech false the fortress, tower and wall boosts still apply, and only the
@@ -643,24 +643,24 @@ public partial class RMScript : RandomMap
 	private void SetWallsAndTowersToAgeS(int playerId)
 	{
 		CreateTrigger("p" + playerId + "setWallsAndTowersToAgeS");
-		TriggerEffect_SetTechStatus(playerId, 53, 2);
-		TriggerEffect_SetTechStatus(playerId, 54, 2);
-		TriggerEffect_SetTechStatus(playerId, 268, 2);
+		TriggerEffect_SetTechStatus(playerId, 53, m_TechStatusActive);
+		TriggerEffect_SetTechStatus(playerId, 54, m_TechStatusActive);
+		TriggerEffect_SetTechStatus(playerId, 268, m_TechStatusActive);
 		// Civ 5 gets its own set of three techs in place of 57, 58 and 59. Tech 302 is set for
 		// every civ.
 		if (UtilsCH_IsCivMatching(playerId, 5))
 		{
-			TriggerEffect_SetTechStatus(playerId, 1502, 2);
-			TriggerEffect_SetTechStatus(playerId, 1503, 2);
-			TriggerEffect_SetTechStatus(playerId, 1504, 2);
-			TriggerEffect_SetTechStatus(playerId, 302, 2);
+			TriggerEffect_SetTechStatus(playerId, 1502, m_TechStatusActive);
+			TriggerEffect_SetTechStatus(playerId, 1503, m_TechStatusActive);
+			TriggerEffect_SetTechStatus(playerId, 1504, m_TechStatusActive);
+			TriggerEffect_SetTechStatus(playerId, 302, m_TechStatusActive);
 		}
 		else
 		{
-			TriggerEffect_SetTechStatus(playerId, 57, 2);
-			TriggerEffect_SetTechStatus(playerId, 58, 2);
-			TriggerEffect_SetTechStatus(playerId, 59, 2);
-			TriggerEffect_SetTechStatus(playerId, 302, 2);
+			TriggerEffect_SetTechStatus(playerId, 57, m_TechStatusActive);
+			TriggerEffect_SetTechStatus(playerId, 58, m_TechStatusActive);
+			TriggerEffect_SetTechStatus(playerId, 59, m_TechStatusActive);
+			TriggerEffect_SetTechStatus(playerId, 302, m_TechStatusActive);
 		}
 	}
 
@@ -679,7 +679,7 @@ public partial class RMScript : RandomMap
 			// For example, age 3 on another civ sets the age techs for 2 and 3.
 			for (int i = 2; i <= age && (!UtilsCH_IsCivMatching(playerId, 2) && (age != 2 || !UtilsCH_IsCivMatching(playerId, 5))); i++)
 			{
-				TriggerEffect_SetTechStatus(playerId, UtilsCH_GetAgeTechID(playerId, i), 2);
+				TriggerEffect_SetTechStatus(playerId, UtilsCH_GetAgeTechID(playerId, i), m_TechStatusActive);
 			}
 		}
 	}
